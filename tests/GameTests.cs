@@ -153,9 +153,9 @@ public class GameTests
         Race();
         Play("bump 8 8");
         Assert.Equal(0.4f, Player.Height(new Vector3(8, 0, 8)), 4);
-        // Four samples from row 14 reach row 0 of the next tile, mostly of layer 1.
+        // Four samples from row 14 dent rows 14 to 16 of this tile and row 0 of the next, of layer 1.
         Play("bump 4 14");
-        Assert.Equal(0.3f, Player.Height(new Vector3(4, 0, 16.5f)), 4);
+        Assert.Equal((0.4f, 0.3f), (Player.Height(new Vector3(4, 0, 14)), Player.Height(new Vector3(4, 0, 16.5f))));
         GameObject.Find("Box").tag = "Untagged";
         Play("bump 24 24");
         Assert.Equal(0.5f, Player.Height(new Vector3(24, 0, 24)), 4);
@@ -213,10 +213,11 @@ public class GameTests
         var wall = GameObject.Find("Wall").GetComponent<Renderer>();
         var shared = wall.sharedMaterials[0];
         var other = new GameObject("Other").AddComponent<Renderer>();
-        other.sharedMaterials = wall.sharedMaterials;
+        other.sharedMaterials = new[] { null, shared };
         Play("focus");
         Assert.NotSame(shared.mainTexture, wall.sharedMaterials[0].mainTexture);
-        Assert.NotSame(wall.sharedMaterials[0].mainTexture, other.sharedMaterials[0].mainTexture);
+        Assert.NotSame(wall.sharedMaterials[0].mainTexture, other.sharedMaterials[1].mainTexture);
+        Assert.NotSame(shared.mainTexture, other.sharedMaterials[1].mainTexture);
 
         var late = new GameObject("Late").AddComponent<Renderer>();
         late.sharedMaterials = new[] { shared };

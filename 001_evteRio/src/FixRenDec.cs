@@ -20,7 +20,7 @@ namespace evteRio {
           for (var i2 = 0; i2 < All_Renderers[i].sharedMaterials.Length; i2++) {
             // Fixed_This makes FIX run once per renderer even when several materials show
             // TotalRen.
-            if (All_Renderers[i].sharedMaterials[i2].mainTexture == null || !All_Renderers[i].sharedMaterials[i2].mainTexture.name.Equals("TotalRen") || Fixed_This) continue;
+            if (All_Renderers[i].sharedMaterials[i2] == null || All_Renderers[i].sharedMaterials[i2].mainTexture == null || !All_Renderers[i].sharedMaterials[i2].mainTexture.name.Equals("TotalRen") || Fixed_This) continue;
 
             UVPaint.FIX(All_Renderers[i]);
 
@@ -42,7 +42,7 @@ namespace evteRio {
 
           for (var i2 = 0; i2 < All_Renderers[i].sharedMaterials.Length; i2++) {
             // Same once-per-renderer check as in OnApplicationPause.
-            if (All_Renderers[i].sharedMaterials[i2].mainTexture == null || !All_Renderers[i].sharedMaterials[i2].mainTexture.name.Equals("TotalRen") || Fixed_This) continue;
+            if (All_Renderers[i].sharedMaterials[i2] == null || All_Renderers[i].sharedMaterials[i2].mainTexture == null || !All_Renderers[i].sharedMaterials[i2].mainTexture.name.Equals("TotalRen") || Fixed_This) continue;
 
             UVPaint.FIX(All_Renderers[i]);
 

@@ -55,7 +55,7 @@ namespace evteRio {
       if (target.GetComponent<IgnoreUVPaint>() != null || ren == null || filter == null || filter.sharedMesh == null) return;
 
       FIX(ren);
-      var tex = ren.sharedMaterials.Length > 0 ? ren.sharedMaterials[0].mainTexture as Texture2D : null;
+      var tex = ren.sharedMaterials.Length > 0 && ren.sharedMaterials[0] != null ? ren.sharedMaterials[0].mainTexture as Texture2D : null;
       if (tex == null) return;
 
       var mesh = filter.sharedMesh;
@@ -119,7 +119,7 @@ namespace evteRio {
       var materials = ren.sharedMaterials;
 
       for (var i = 0; i < materials.Length; i++) {
-        var original = materials[i].mainTexture as Texture2D;
+        var original = materials[i] == null ? null : materials[i].mainTexture as Texture2D;
         if (original == null) continue;
 
         var copy = new Texture2D(original.width, original.height) { name = "TotalRen" };

@@ -85,14 +85,15 @@ public class HyperTerrain : MonoBehaviour {
                 int TalphaRes = GetTerrain(j, i).terrainData.alphamapWidth / (heightmapResolution - 1);
 
                 // Unity's height and alpha arrays are indexed [row, column], so the API's x offset
-                // comes from the column index.
-                int dXTAL = dY * TalphaRes;
-                int dYTAL = dX * TalphaRes;
+                // comes from the column index. The last height sample maps one past the
+                // alphamap's end, so it reads the alphamap's last sample.
+                int dXTAL = Mathf.Clamp(dY * TalphaRes, 0, GetTerrain(j, i).terrainData.alphamapWidth - 1);
+                int dYTAL = Mathf.Clamp(dX * TalphaRes, 0, GetTerrain(j, i).terrainData.alphamapWidth - 1);
 
-                int edXTAL = (sdY - dY) * TalphaRes;
-                int edYTAL = (sdX - dX) * TalphaRes;
+                int edXTAL = Mathf.Clamp((sdY - dY) * TalphaRes, 0, GetTerrain(j, i).terrainData.alphamapWidth - dXTAL);
+                int edYTAL = Mathf.Clamp((sdX - dX) * TalphaRes, 0, GetTerrain(j, i).terrainData.alphamapWidth - dYTAL);
 
-                if (i < amountTerrain && j < amountTerrain && dXTAL + edXTAL < GetTerrain(j, i).terrainData.alphamapWidth && dYTAL + edYTAL < GetTerrain(j, i).terrainData.alphamapWidth)
+                if (i < amountTerrain && j < amountTerrain && dXTAL + edXTAL <= GetTerrain(j, i).terrainData.alphamapWidth && dYTAL + edYTAL <= GetTerrain(j, i).terrainData.alphamapWidth)
                 {
                     float[,] oHTmap = GetTerrain(j, i).terrainData.GetHeights(dY,dX,sdY - dY,sdX - dX);
                     float[,,] oATmap = GetTerrain(j, i).terrainData.GetAlphamaps(dXTAL, dYTAL, edXTAL, edYTAL);
@@ -110,9 +111,9 @@ public class HyperTerrain : MonoBehaviour {
                             // lower index wins, and all-zero weights give layer 0.
                             for (int tx = 0; tx < texcount; tx++)
                             {
-                                if (oATmap[(w - hmposX) * TalphaRes, (h - hmposY) * TalphaRes, tx] > maxAlphaTex)
+                                if (oATmap[Mathf.Clamp((w - hmposX) * TalphaRes, 0, edYTAL - 1), Mathf.Clamp((h - hmposY) * TalphaRes, 0, edXTAL - 1), tx] > maxAlphaTex)
                                 {
-                                    maxAlphaTex = oATmap[(w - hmposX) * TalphaRes, (h - hmposY) * TalphaRes, tx];
+                                    maxAlphaTex = oATmap[Mathf.Clamp((w - hmposX) * TalphaRes, 0, edYTAL - 1), Mathf.Clamp((h - hmposY) * TalphaRes, 0, edXTAL - 1), tx];
                                     currenttexid = tx;
                                 }                                    
                             }
