@@ -45,7 +45,7 @@ public class HyperTerrain : MonoBehaviour {
         else
             return null;
     }
-    SettingTexture getTextureID(int ID)
+    SettingTexture GetSettingTexture(int ID)
     {
         for(int i = 0; i < settingTexture.Length; i++)
         {
@@ -119,8 +119,7 @@ public class HyperTerrain : MonoBehaviour {
                             }
                             // Every layer index that can win needs a SettingTexture with that
                             // textureID.
-                            SettingTexture texSettings = getTextureID(currenttexid);
-                            float startHeight = startHeightmaps[i * amountTerrain + j, w, h];
+                            SettingTexture texSettings = GetSettingTexture(currenttexid);
                             // GetHeights values are normalized to 0..1, so opacity is a fraction
                             // of the terrain's height. Each call sinks the ground further.
                             oHTmap[w - hmposX, h - hmposY] -=  hmap[w,h] * texSettings.opacity;

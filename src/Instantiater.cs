@@ -7,6 +7,6 @@ public class Instantiater : MonoBehaviour {
     void Start () {
         anchor = GameObject.FindGameObjectWithTag("Anchor");
         // Loads the Resources prefab "Car" plus c, e.g. c = 2 loads "Car2".
-        GameObject car =  Instantiate(Resources.Load("Car" + FindObjectOfType<DataSaver>().c), anchor.transform.position, Quaternion.Euler(anchor.transform.eulerAngles)) as GameObject;
+        Instantiate(Resources.Load("Car" + FindObjectOfType<DataSaver>().c), anchor.transform.position, Quaternion.Euler(anchor.transform.eulerAngles));
 	}
 }

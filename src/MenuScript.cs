@@ -34,8 +34,7 @@ public class MenuScript : MonoBehaviour
     public void OnNextCarClicked()
     {
 
-        GameObject gameObject = GameObject.FindGameObjectWithTag("Car");
-        Destroy(gameObject);
+        Destroy(GameObject.FindGameObjectWithTag("Car"));
         // After the last car, browsing wraps back to the first.
         if (c < cars.Length - 1)
         {
@@ -45,16 +44,15 @@ public class MenuScript : MonoBehaviour
         {
             c = 0;
         }
-        GameObject go = GameObject.FindGameObjectWithTag("Anchor");
-        GameObject goo = Instantiate(cars[c],go.transform.position,Quaternion.Euler(go.transform.eulerAngles));
+        GameObject anchor = GameObject.FindGameObjectWithTag("Anchor");
+        Instantiate(cars[c],anchor.transform.position,Quaternion.Euler(anchor.transform.eulerAngles));
         CheckUnblockCar(c);
     }
 
     public void OnPrevCarClicked()
     {
 
-        GameObject gameObject = GameObject.FindGameObjectWithTag("Car");
-        Destroy(gameObject);
+        Destroy(GameObject.FindGameObjectWithTag("Car"));
         // Before the first car, browsing wraps to the last.
         if (c > 0)
         {
@@ -64,10 +62,10 @@ public class MenuScript : MonoBehaviour
         {
             c = cars.Length - 1;
         }
-        GameObject go = Instantiate(cars[c]);
+        GameObject car = Instantiate(cars[c]);
         GameObject anchor = GameObject.FindGameObjectWithTag("Anchor");
-        go.transform.position = anchor.transform.position;
-        go.transform.rotation = anchor.transform.rotation;
+        car.transform.position = anchor.transform.position;
+        car.transform.rotation = anchor.transform.rotation;
         CheckUnblockCar(c);
     }
 
@@ -82,8 +80,7 @@ public class MenuScript : MonoBehaviour
         // With Disable the chosen car is hidden during map selection; with No it stays visible.
         if (disableCarOrNo == DisableCarOrNo.Disable)
         {
-            GameObject gameObject = GameObject.FindGameObjectWithTag("Car");
-            gameObject.SetActive(false);
+            GameObject.FindGameObjectWithTag("Car").SetActive(false);
         }
         nextMapButoon.gameObject.SetActive(true);
         prevMapButton.gameObject.SetActive(true);
@@ -247,9 +244,9 @@ public class MenuScript : MonoBehaviour
         prevCarButton.gameObject.SetActive(true);
 
         //Тачка при запуске меню
-        GameObject go = GameObject.FindGameObjectWithTag("Anchor");
+        GameObject anchor = GameObject.FindGameObjectWithTag("Anchor");
         // The menu opens on the first car, matching the starting value of c.
-        GameObject goo = Instantiate(cars[0], go.transform.position, Quaternion.Euler(go.transform.eulerAngles));
+        Instantiate(cars[0], anchor.transform.position, Quaternion.Euler(anchor.transform.eulerAngles));
         CheckUnblockCar(0);
     }
 }
