@@ -11,7 +11,7 @@ public class Paint_ball : MonoBehaviour {
 	private float time;
 	private bool test;
 
-	public Color color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+	public Color color = Color.white;
 
 	void Start() {
 		trans = transform;

@@ -11,21 +11,21 @@ public class Quote : MonoBehaviour {
     /// </summary>
     public void ruClicked()
     {
-        canvas1.gameObject.SetActive(false);
-        RU.gameObject.SetActive(true);
+        canvas1.SetActive(false);
+        RU.SetActive(true);
     }
     public void enClicked()
     {
-        canvas1.gameObject.SetActive(false);
-        EN.gameObject.SetActive(true);
+        canvas1.SetActive(false);
+        EN.SetActive(true);
     }
     /// <summary>
     /// Hides both language panels, whichever was shown.
     /// </summary>
     public void starClicked()
     {
-        canvas2.gameObject.SetActive(true);
-        EN.gameObject.SetActive(false);
-        RU.gameObject.SetActive(false);
+        canvas2.SetActive(true);
+        EN.SetActive(false);
+        RU.SetActive(false);
     }
 }

@@ -12,8 +12,8 @@ public class ingamemenu : MonoBehaviour {
 	public void pnlClicked()
 	{
 		// Panel and Canvas swap here and in CloseClicked, so one shows at a time.
-		pnl.gameObject.SetActive(true);
-		Canvas.gameObject.SetActive(false);
+		pnl.SetActive(true);
+		Canvas.SetActive(false);
 	}
 	
 	//タイトルメニューボタン//
@@ -32,7 +32,7 @@ public class ingamemenu : MonoBehaviour {
 	//paramenu終了ボタン//
 	public void CloseClicked()
 	{
-		pnl.gameObject.SetActive(false);
-		Canvas.gameObject.SetActive(true);
+		pnl.SetActive(false);
+		Canvas.SetActive(true);
 	}
 }

@@ -60,7 +60,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public bool activeSelf { get; private set; } = true;
         public readonly Transform transform;
-        public GameObject gameObject => this;
 
         public GameObject(string name)
         {
